@@ -7,7 +7,6 @@ using Lorvolin.Bus.Asx.FW.Data;
 using System.Management;
 using System.Diagnostics;
 using Lorvolin.Bus.Asx.FW.CommonDefinition.Models;
-using Lorvolin.Bus.Asx.AsLog.AsLogService.Data;
 using Lorvolin.Bus.Asx.Logic.LicenceRemoteObject;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
@@ -587,14 +586,16 @@ namespace Lorvolin.Bus.Asx.FW.Common
                 //インストール情報取得
                 if (GetMPRIDInfo(ref strInfo))
                 {
-                    // When MPRID info cannot be read, it is recreated, but _strMPRIDInfo keeps its
-                    // previous value until a later read.
                     _strMPRIDInfo = strInfo;
                 }
                 else
                 {
                     //既存環境へのアップグレード時MPRIDINFOにアップグレード適応商品が追加されない場合がある件に対応
                     CreateMPRIDInfo();
+                    if (GetMPRIDInfo(ref strInfo))
+                    {
+                        _strMPRIDInfo = strInfo;
+                    }
                 }
 
                 if ((instance != null) && !Instance.RegistryAccessReady)
