@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Security;
-using Lorvolin.Bus.Asx.Base.AppLogBase;
 using Lorvolin.Bus.Asx.FW.APLogLib;
 using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Common;
 using Lorvolin.Bus.Asx.FW.Equipments;
-using Lorvolin.Bus.Asx.FW.Framework;
 
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Camera4K2K
 {
@@ -806,9 +804,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Camera4K2K
                             ret.Add(VCODEC_H264_4, (int)Camera4K2KEquipment.StreamType.st_4);
                             break;
                         default:
-                            // The H.264 branch throws with the same message text as the H.265
-                            // branch.
-                            throw new ArgumentException("h265 activexStreamType");
+                            throw new ArgumentException("h264 activexStreamType");
                     }
                     break;
             }
