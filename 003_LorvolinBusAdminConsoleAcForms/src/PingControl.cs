@@ -233,12 +233,10 @@ namespace Lorvolin.Bus.AdminConsole.AcForms
                 foreach (var defInfo in defInfos)
                 {
                     // Addresses rejected by IpValid were never put in the ping list, so they land
-                    // here. This overwrites their ErrorBadParameter result with ErrorTimeout and
-                    // marks them Disable.
+                    // here. They keep their ErrorBadParameter result and are marked Disable.
                     if (!objPingResultHashTable.ContainsKey(defInfo.IpAddrInfo.IpAddr))
                     {
                         // ハッシュテーブルに該当エントリーがない場合は Ping失敗にする
-                        defInfo.Result = MakeDllRetCode((int)eErrClasses.ErrorPing, (int)eErrDetails.ErrorTimeout);
                         eDeviceState = SADeviceProperty.DeviceStates.Disable;
                     }
                     else
@@ -340,12 +338,10 @@ namespace Lorvolin.Bus.AdminConsole.AcForms
                 foreach (var defInfo in defInfos)
                 {
                     // Addresses rejected by IpValid were never put in the ping list, so they land
-                    // here. This overwrites their ErrorBadParameter result with ErrorTimeout and
-                    // marks them Disable.
+                    // here. They keep their ErrorBadParameter result and are marked Disable.
                     if (!objPingResultHashTable.ContainsKey(defInfo.IpAddrInfo.IpAddr))
                     {
                         // ハッシュテーブルに該当エントリーがない場合は Ping失敗にする
-                        defInfo.Result = MakeDllRetCode((int)eErrClasses.ErrorPing, (int)eErrDetails.ErrorTimeout);
                         eDeviceState = SADeviceProperty.DeviceStates.Disable;
                     }
                     else
