@@ -23,6 +23,7 @@ namespace Tests
         {
             Assert.Equal(new[] { "NX400: Ver.1.00 Ver.1.10", "NX200: Ver.1.00", "NX300: Ver.1.00 Ver.2.00", "NV300: Ver.1.00", "NX100: Ver.1.00", "NV250: Ver.1.00",
                 "ND400: Ver.3.00", "HD700: Ver.2.00", "HD600: Ver.2.00" }, Menu(CreateForm(CountryDestinationTypes.JP), "contextMenuRec"));
+            Assert.Equal(new[] { "NX400", "NX200", "NX300", "NV300", "NX100", "NV250", "ND400", "HD700", "HD600" }, CreateForm(CountryDestinationTypes.JP).MakeRecInfo().Select(m => m.Text));
             Assert.Equal(new[] { "NX400: Ver.1.00 Ver.1.10", "ND400: Ver.3.00", "HD700: Ver.2.00", "HD600: Ver.2.00" },
                 Menu(CreateForm(CountryDestinationTypes.Ch), "contextMenuRec"));
             Assert.Equal(new[] { "NX400", "NV200", "ND400" }, Menu(CreateForm(CountryDestinationTypes.Ch), "contextMenuCsv").Select(m => m.Split(':')[0]));

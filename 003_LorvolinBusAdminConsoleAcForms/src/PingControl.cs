@@ -166,7 +166,7 @@ namespace Lorvolin.Bus.AdminConsole.AcForms
             for (var i = 0; i < nDeviceCount; ++i)
             {
                 // Any nonzero return from IpValid counts as invalid. Such a device is kept out of
-                // the ping list and gets a bad-parameter result for now.
+                // the ping list and gets a bad-parameter result.
                 if (0 != CheckParam.IpValid(defInfos[i].IpAddrInfo.IpAddr, isSelfLimitFlag: true))
                 {
                     if (defInfos[i].DeviceType == 0)
@@ -272,7 +272,7 @@ namespace Lorvolin.Bus.AdminConsole.AcForms
             for (var i = 0; i < nDeviceCount; ++i)
             {
                 // Any nonzero return from IpValid counts as invalid. Such a device is kept out of
-                // the ping list and gets a bad-parameter result for now.
+                // the ping list and gets a bad-parameter result.
                 if (0 != CheckParam.IpValid(defInfos[i].IpAddrInfo.IpAddr, isSelfLimitFlag: true))
                 {
                     if (defInfos[i].DeviceType == 0)

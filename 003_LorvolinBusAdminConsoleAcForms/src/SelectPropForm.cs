@@ -591,6 +591,7 @@ namespace Lorvolin.Bus.AdminConsole.AcForms
                         subitem = new ToolStripMenuItem();
 
                         topitem.Text = subName;
+                        _menuItemList.Add(topitem);
                     }
                     else
                     {
@@ -604,8 +605,6 @@ namespace Lorvolin.Bus.AdminConsole.AcForms
                     subitem.Tag = (string[])strArray;
                     subitem.Click += new EventHandler(StartRecEvt);
                     topitem.DropDownItems.Add(subitem);
-
-                    _menuItemList.Add(topitem);
                 }
             }
 
